@@ -21,7 +21,7 @@ namespace Get.Plugin.VoiceOrdersNumber
             }
 
             var index = ordersList.FindIndex(id => id.Equals(orderId, StringComparison.InvariantCultureIgnoreCase));
-            ordersList[index] = oldElement;
+            ordersList[index] = orderId;
         }
 
     }

@@ -149,9 +149,7 @@ namespace Get.Plugin.VoiceOrdersNumber
                 // no announcement record when this change arrived.
                 if (isInitialProcessedStatus)
                 {
-	                // The count saved is from the base order, while the checks above compare
-	                // against the kitchen order's item count including deleted items.
-	                OnKitchenOrderChangeToProcessed(kitchenOrder, order.Items.Count);
+	                OnKitchenOrderChangeToProcessed(kitchenOrder, kitchenOrder.Items.Count);
                 }
 	        }
 	        catch (Exception exception)
