@@ -45,6 +45,7 @@ namespace Get.Plugin.VoiceOrdersNumber
                 if(Settings.Default.UseCustomSpeakerProvider)
 		        {
 			        _soundPlayerProvider = new SoundPlayerProvider();
+			        _subscriptions.Add(_soundPlayerProvider);
                 }
 
 				PluginContext.Operations.AddNotificationMessage($"Плагин {nameof(VoiceOrdersNumberPlugin)} успешно запущен!", Sender);
