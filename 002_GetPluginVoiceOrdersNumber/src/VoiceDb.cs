@@ -71,7 +71,7 @@ namespace Get.Plugin.VoiceOrdersNumber
             _deletedOrders.RemoveAll();
         }
 
-        public static void ReomveSpeakedOrder(Guid id)
+        public static void RemoveSpeakedOrder(Guid id)
         {
             _speakedOrders.Remove(id);
         }

@@ -113,7 +113,7 @@ namespace Get.Plugin.VoiceOrdersNumber
 		                return;
                     }
 
-	                VoiceDb.ReomveSpeakedOrder(order.Id);
+	                VoiceDb.RemoveSpeakedOrder(order.Id);
                 }
 
 
@@ -143,7 +143,7 @@ namespace Get.Plugin.VoiceOrdersNumber
 
                 if (VoiceDb.ContainsSpeakedOrder(order.Id) || (isStornedOrder && VoiceDb.ContainsSpeakedOrder(order.StornedOrderId.Value)))
                 {
-	                VoiceDb.ReomveSpeakedOrder(order.Id);
+	                VoiceDb.RemoveSpeakedOrder(order.Id);
                 }
 
                 // The flag was taken before any removal above, so it is only true for orders with
@@ -178,7 +178,7 @@ namespace Get.Plugin.VoiceOrdersNumber
 
 		        if (!VoiceDb.ContainsSpeakedOrder(kitchenOrder.BaseOrderId))
 		        {
-			        VoiceDb.ReomveSpeakedOrder(kitchenOrder.BaseOrderId);
+			        VoiceDb.RemoveSpeakedOrder(kitchenOrder.BaseOrderId);
 		        }
 
                 // The record is written only after playback returns, so a failed announcement can
