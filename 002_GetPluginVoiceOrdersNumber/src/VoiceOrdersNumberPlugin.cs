@@ -119,10 +119,10 @@ namespace Get.Plugin.VoiceOrdersNumber
 
                 // Orders recorded as deleted, directly or through the order they reverse, are
                 // skipped.
-                var isNormalOrder = VoiceDb.ContainsDeletedOrder(kitchenOrder.BaseOrderId) || (order != null && order.StornedOrderId.HasValue && VoiceDb.ContainsDeletedOrder(order.StornedOrderId.Value));
+                var isDeletedOrder = VoiceDb.ContainsDeletedOrder(kitchenOrder.BaseOrderId) || (order != null && order.StornedOrderId.HasValue && VoiceDb.ContainsDeletedOrder(order.StornedOrderId.Value));
                 var isStornedOrder = order != null && order.StornedOrderId.HasValue;
 
-                if (isNormalOrder)
+                if (isDeletedOrder)
                 {
 	                return;
                 }
