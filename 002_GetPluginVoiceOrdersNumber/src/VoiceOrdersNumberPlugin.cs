@@ -52,7 +52,7 @@ namespace Get.Plugin.VoiceOrdersNumber
 	        }
 	        catch (DirectoryNotFoundException exception)
 	        {
-		        PluginContext.Operations.AddErrorMessage("Не найдена папка с файлами звуков, проверьте существует ли папка " + Settings.Default.CustomSoundFolderName + ", в директории " + Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)), Sender);
+		        PluginContext.Operations.AddErrorMessage("Не найдена папка с файлами звуков, проверьте существует ли папка " + Settings.Default.CustomSoundFolderName + ", в директории " + Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Sender);
 		        PluginContext.Shutdown(exception.Message);
 	        }
 	        catch (Exception exception)
